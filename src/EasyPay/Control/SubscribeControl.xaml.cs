@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace EasyPay.Control
+{
+    /// <summary>
+    /// SubscribeControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class SubscribeControl : UserControl
+    {
+        public SubscribeControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace EasyPay.JsonModel
+{
+    [Serializable]
+    public class WechatLoginJsonModel
+    {
+        public string access_token { get; set; }
+        public string refresh_token { get;set; }
+        public string openid { get; set; }
+        public string scope { get;set; }
+        public double expires_in { get; set; }
+    }
+}
