@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using EasyPay.JsonModel;
 using RestSharp;
+using DataFormat = RestSharp.DataFormat;
 using static EasyPay.Tool.LocalDataFactory;
 
 namespace EasyPay

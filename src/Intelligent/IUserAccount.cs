@@ -45,7 +45,7 @@ namespace EasyPay
     }
     public enum LoginType
     {
-        Wechat,
+        WeChat,
         ALI
     }
 }

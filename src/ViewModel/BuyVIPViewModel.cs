@@ -59,7 +59,7 @@ namespace EasyPay.ViewModel
 
         public bool IsShowCircleProgress
         {
-            get => GetPrivilegeStatus == PrivilegeStatus.None || UserLoginStatus == LoginStatus.Loading;
+            get => GetPrivilegeStatus == PrivilegeStatus.Loading || UserLoginStatus == LoginStatus.Loading;
         }
 
         public bool IsShowReloading

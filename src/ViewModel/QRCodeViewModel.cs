@@ -106,7 +106,7 @@ namespace EasyPay.ViewModel
         {
             PayChannel = "wechat";
             IsShowProgressBar = true;
-            UserAccountHelper.DefaultAccount.SetWin32PayType(() => LoginType.Wechat);
+            UserAccountHelper.DefaultAccount.SetWin32PayType(() => LoginType.WeChat);
             ProcessResult(await UserAccountHelper.DefaultAccount.Purchase(Privilege));
             IsShowProgressBar = false;
         }

@@ -2,7 +2,6 @@ using EasyPay.Model;
 using EasyPay.View;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using GalaSoft.MvvmLight.Messaging;
 using HandyControl.Controls;
 using HandyControl.Tools.Extension;
 using System.Windows;

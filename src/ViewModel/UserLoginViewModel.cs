@@ -37,7 +37,7 @@ namespace EasyPay.ViewModel
 
         public async void OnWechat()
         {
-            UserAccountHelper.DefaultAccount.SetWin32LoginType(() => LoginType.Wechat);
+            UserAccountHelper.DefaultAccount.SetWin32LoginType(() => LoginType.WeChat);
             if (await UserAccountHelper.DefaultAccount.UserLoginAsync())
             {
                 Result = true;
