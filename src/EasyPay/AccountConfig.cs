@@ -8,5 +8,7 @@ namespace EasyPay
         public static string Lantanex_AUTH_PackageName;
         public static string Lantanex_AUTH_Salt;
         public static string Lantanex_ChannelName;
+        public static string Lantanex_PayServer_URL = "https://pay.payportal.example";
+        public static string WeChatLogin_AUTHURL = "https://api.weixin.qq.com/sns/oauth2/access_token";
     }
 }

@@ -31,7 +31,7 @@ namespace EasyPay
                 if (LoginType == LoginType.WeChat)
                     return $"https://open.weixin.qq.com/connect/qrconnect?appid={AccountConfig.WeChatLogin_WebURL_Arg_APPID}&redirect_uri={UrlEncode("https://www.payportal.example")}&response_type=code&scope=snsapi_login&state=STATE#wechat_redirect";
                 else
-                    return $"https://openauth.alipay.com/oauth2/publicAppAuthorize.htm?app_id={AccountConfig.ALILogin_WebURL_Arg_APPID}&scope=auth_user&redirect_uri={UrlEncode("https://pay.payportal.example/appPay/api/authorize/callback/alipay")}";
+                    return $"https://openauth.alipay.com/oauth2/publicAppAuthorize.htm?app_id={AccountConfig.ALILogin_WebURL_Arg_APPID}&scope=auth_user&redirect_uri={UrlEncode(AccountConfig.Lantanex_PayServer_URL + "/appPay/api/authorize/callback/alipay")}";
             }
         }
         protected string userKey { get; set; }
@@ -51,7 +51,7 @@ namespace EasyPay
         /// </summary>
         private bool GetWeChatUserKeyByUserID(string userID)
         {
-            var request = new RestRequest(AddParamToURL("https://api.weixin.qq.com/sns/oauth2/access_token?grant_type=authorization_code", new KeyValuePair<string, string>("appid", AccountConfig.WeChatLogin_WebURL_Arg_APPID), new KeyValuePair<string, string>("secret", AccountConfig.WeChatLogin_AUTHURL_Arg_Secret), new KeyValuePair<string, string>("code", userID)), Method.GET);
+            var request = new RestRequest(AddParamToURL(AccountConfig.WeChatLogin_AUTHURL + "?grant_type=authorization_code", new KeyValuePair<string, string>("appid", AccountConfig.WeChatLogin_WebURL_Arg_APPID), new KeyValuePair<string, string>("secret", AccountConfig.WeChatLogin_AUTHURL_Arg_Secret), new KeyValuePair<string, string>("code", userID)), Method.GET);
             request.OnBeforeDeserialization = resp => { resp.ContentType = "application/json"; };
             var result = restClient.Get<WechatLoginJsonModel>(request);
             userKey = result.Data.openid;
@@ -87,7 +87,7 @@ namespace EasyPay
         public bool GetUserInfoByToken()
         {
             var model = JsonModel.LantanexJsonModel.GetUserTokenLoginModel(accessToken);
-            RestRequest request = new RestRequest("https://pay.payportal.example/appPay/api/user/info/tokenLogin", Method.POST, DataFormat.Json);
+            RestRequest request = new RestRequest(AccountConfig.Lantanex_PayServer_URL + "/appPay/api/user/info/tokenLogin", Method.POST, DataFormat.Json);
             request.AddJsonBody(model);
             var result = restClient.Post<LantanexWrapUserInfoJsonModel>(request);
             if (IsResultOK(result))
@@ -131,7 +131,7 @@ namespace EasyPay
                 return url.OriginalString.Contains($"https://www.payportal.example");
             else
             {
-                var flag = url.OriginalString.Contains($"https://pay.payportal.example") && url.AbsolutePath == "/";
+                var flag = url.OriginalString.Contains(AccountConfig.Lantanex_PayServer_URL) && url.AbsolutePath == "/";
                 if (flag)
                     InternetSetOption(IntPtr.Zero, 42, IntPtr.Zero, 0);
                 return flag;
@@ -185,7 +185,7 @@ namespace EasyPay
             {
                 CurrentLPrivilegeStatus = PrivilegeStatus.Loading;
                 var model = LantanexJsonModel.GetPriceItemModel();
-                RestRequest request = new RestRequest("https://pay.payportal.example/appPay/api/pay/price/getPrice", Method.POST, DataFormat.Json);
+                RestRequest request = new RestRequest(AccountConfig.Lantanex_PayServer_URL + "/appPay/api/pay/price/getPrice", Method.POST, DataFormat.Json);
                 request.AddJsonBody(model);
                 var result = restClient.Post<LantanexWrapPrivilegeJsonModel>(request);
                 if (IsResultOK(result))
@@ -229,7 +229,7 @@ namespace EasyPay
         }
         protected bool GetUserInfo(LantanexJsonModel lantanexJsonModel)
         {
-            RestRequest request = new RestRequest("https://pay.payportal.example/appPay/api/user/info/threePartiesLogin", Method.POST, DataFormat.Json);
+            RestRequest request = new RestRequest(AccountConfig.Lantanex_PayServer_URL + "/appPay/api/user/info/threePartiesLogin", Method.POST, DataFormat.Json);
             request.AddJsonBody(lantanexJsonModel);
             var result = restClient.Post<LantanexWrapUserInfoJsonModel>(request);
             if (IsResultOK(result))
@@ -261,12 +261,12 @@ namespace EasyPay
             if (userAccountType == LoginType.WeChat)
             {
                 model.attach = null;
-                url = "https://pay.payportal.example/appPay/api/weixin/order/getQrCode";
+                url = AccountConfig.Lantanex_PayServer_URL + "/appPay/api/weixin/order/getQrCode";
             }
             else
             {
                 model.body = null;
-                url = "https://pay.payportal.example/appPay/api/alipay/order/getQrCode";
+                url = AccountConfig.Lantanex_PayServer_URL + "/appPay/api/alipay/order/getQrCode";
             }
             RestRequest request = new RestRequest(url, Method.POST, DataFormat.Json);
             request.AddJsonBody(model);
