@@ -56,6 +56,7 @@ namespace EasyPay.Utils
             {
                 resourceDictionary = Application.LoadComponent(new Uri("/Resources/Globalization/en.xaml", UriKind.Relative)) as ResourceDictionary;
             }
+            Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
         }
 
         public static string GetValue(string key)

@@ -13,6 +13,7 @@ namespace EasyPay.View
         {
             InitializeComponent();
             DataContext = new QRCodeViewModel();
+            Loaded += (s, e) => ((QRCodeViewModel)DataContext).LoadedCommand.Execute(null);
         }
     }
 }
