@@ -1,6 +1,6 @@
 using System;
 
-namespace EasyPay.JsonModel
+namespace EasyPay.JsonModel.Nation
 {
     [Serializable]
     public class WechatLoginJsonModel
