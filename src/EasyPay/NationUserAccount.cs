@@ -20,7 +20,7 @@ namespace EasyPay
         protected LoginType LoginType;
         Window window = null;
         WebBrowser webBrowser = null;
-        Uri redirectUlr = null;
+        Uri redirectUrl = null;
         /// <summary>
         /// 微信/支付宝登录Web H5
         /// </summary>
@@ -62,7 +62,7 @@ namespace EasyPay
             LoginType = GetLoginType.Invoke();
             CurrentLoginStatus = LoginStatus.Loading;
             OpenLoginWeb(LoginURL);
-            if (this.redirectUlr == null)
+            if (this.redirectUrl == null)
             {
                 CurrentLoginStatus = LoginStatus.Fail;
                 return Task.Run(() => { return false; });
@@ -70,8 +70,8 @@ namespace EasyPay
             else
                 return Task.Run(() =>
                 {
-                    var r = GetUserInfoByRedirectURL(redirectUlr);
-                    this.redirectUlr = null;
+                    var r = GetUserInfoByRedirectURL(redirectUrl);
+                    this.redirectUrl = null;
                     if (r)
                     {
                         CurrentLoginStatus = LoginStatus.Suc;
@@ -306,14 +306,14 @@ namespace EasyPay
                 return false;
             }
         }
-        protected string Get3rdUserPrimaryKeyValueByName(Uri URL, string PrimayKeyName)
+        protected string Get3rdUserPrimaryKeyValueByName(Uri URL, string PrimaryKeyName)
         {
             var str_Code = URL.Query.Replace("?", "").Split('&').FirstOrDefault(v =>
               {
                   if (!string.IsNullOrWhiteSpace(v))
                   {
                       var resultArray = v.Split('=');
-                      if (resultArray.Length == 2 && resultArray[0].Equals(PrimayKeyName, StringComparison.OrdinalIgnoreCase))
+                      if (resultArray.Length == 2 && resultArray[0].Equals(PrimaryKeyName, StringComparison.OrdinalIgnoreCase))
                           return true;
                   }
                   return false;
@@ -327,7 +327,7 @@ namespace EasyPay
         {
             if (NavigationURLIsMatch(e.Uri))
             {
-                redirectUlr = e.Uri;
+                redirectUrl = e.Uri;
                 if (!window.DialogResult.HasValue)
                 {
                     window.DialogResult = true;

@@ -13,7 +13,7 @@ namespace EasyPay.ViewModel
 {
     public class BuyVIPViewModel : ViewModelBase, IDialogResultable<object>
     {
-        private Platform currentPlatfrom;
+        private Platform currentPlatform;
         private LoginStatus loginStatus;
         public PrivilegeStatus getPrivilegeStatus;
 
@@ -22,12 +22,12 @@ namespace EasyPay.ViewModel
             get { return UserLoginStatus == LoginStatus.Suc && UserAccountHelper.DefaultAccount.User != null && UserAccountHelper.DefaultAccount.User.IsVIP; }
         }
 
-        public Platform CurrentPlatfrom
+        public Platform CurrentPlatform
         {
-            get => currentPlatfrom;
+            get => currentPlatform;
             set
             {
-                currentPlatfrom = value;
+                currentPlatform = value;
             }
         }
 
@@ -74,7 +74,7 @@ namespace EasyPay.ViewModel
 
         public bool IsShowSubcribe
         {
-            get => CurrentPlatfrom == Platform.win32;
+            get => CurrentPlatform == Platform.win32;
         }
 
         bool purchaseDoubleClickPrevent;
@@ -109,7 +109,7 @@ namespace EasyPay.ViewModel
 
         public BuyVIPViewModel()
         {
-            CurrentPlatfrom = UserAccountHelper.DefaultAccount.CurrentPlatform;
+            CurrentPlatform = UserAccountHelper.DefaultAccount.CurrentPlatform;
             GetLoginMessage();
             GetPrivilegeMessage();
             UserAccountHelper.DefaultAccount.CurrentLoginStatusChanged += DefaultAccount_CurrentLoginStatusChanged;
@@ -164,7 +164,7 @@ namespace EasyPay.ViewModel
                 PurchaseItems.Clear();
                 foreach(var privilege in UserAccountHelper.DefaultAccount.Privileges)
                 {
-                    if(CurrentPlatfrom == Platform.uwp)
+                    if(CurrentPlatform == Platform.uwp)
                     {
                         PurchaseItems.Add(new PurchaseItem()
                         {
@@ -224,7 +224,7 @@ namespace EasyPay.ViewModel
             PurchaseDoubleClickPrevent = true;
             if (UserLoginStatus == LoginStatus.Fail)
             {
-                if(CurrentPlatfrom == Platform.win32)
+                if(CurrentPlatform == Platform.win32)
                 {
                     await Dialog.Show<UserLogin>("BuyVIP").Initialize<UserLoginViewModel>(v =>  { }).GetResultAsync<bool>();
                 }

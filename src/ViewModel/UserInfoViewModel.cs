@@ -11,7 +11,7 @@ namespace EasyPay.ViewModel
     public class UserInfoViewModel : ViewModelBase
     {
         private bool isVIP;
-        private Platform currentPlatfrom;
+        private Platform currentPlatform;
         private LoginStatus loginStatus;
         private EasyPay.Model.UserInfo userInfo;
 
@@ -25,12 +25,12 @@ namespace EasyPay.ViewModel
             }
         }
 
-        public Platform CurrentPlatfrom
+        public Platform CurrentPlatform
         {
-            get => currentPlatfrom;
+            get => currentPlatform;
             set
             {
-                currentPlatfrom = value;
+                currentPlatform = value;
             }
         }
 
@@ -54,17 +54,17 @@ namespace EasyPay.ViewModel
 
         public bool IsShowWeChatAndAliLoginPopup
         {
-            get => UserLoginStatus == LoginStatus.Fail && CurrentPlatfrom == Platform.win32;
+            get => UserLoginStatus == LoginStatus.Fail && CurrentPlatform == Platform.win32;
         }
 
         public bool IsShowReloadButton
         {
-            get => UserLoginStatus == LoginStatus.Fail && CurrentPlatfrom == Platform.uwp;
+            get => UserLoginStatus == LoginStatus.Fail && CurrentPlatform == Platform.uwp;
         }
 
         public bool IsShowExitButton
         {
-            get => CurrentPlatfrom == Platform.win32;
+            get => CurrentPlatform == Platform.win32;
         }
 
         public bool IsShowUserInfo
@@ -91,14 +91,14 @@ namespace EasyPay.ViewModel
 
         public UserInfoViewModel()
         {
-            GetUseAccountMessage();
+            GetUserAccountMessage();
             UserAccountHelper.DefaultAccount.CurrentLoginStatusChanged += DefaultAccount_CurrentLoginStatusChanged;
-            BuyVipCommand = new RelayCommand(OnBuyVipComand);
+            BuyVipCommand = new RelayCommand(OnBuyVipCommand);
             LogoutCommand = new RelayCommand(Logout);
-            CurrentPlatfrom = UserAccountHelper.DefaultAccount.CurrentPlatform;
+            CurrentPlatform = UserAccountHelper.DefaultAccount.CurrentPlatform;
         }
 
-        public void GetUseAccountMessage()
+        public void GetUserAccountMessage()
         {
             System.Windows.Application.Current.Dispatcher.Invoke(delegate
             {
@@ -126,7 +126,7 @@ namespace EasyPay.ViewModel
 
         private void DefaultAccount_CurrentLoginStatusChanged(LoginStatus loginStatus)
         {
-            GetUseAccountMessage();
+            GetUserAccountMessage();
         }
 
         private void Logout()
@@ -138,7 +138,7 @@ namespace EasyPay.ViewModel
             }
         }
 
-        private void OnBuyVipComand()
+        private void OnBuyVipCommand()
         {
             Dialog.Show<BuyVIP>("").GetResultAsync<object>();
         }
