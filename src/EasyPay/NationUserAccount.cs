@@ -93,7 +93,6 @@ namespace EasyPay
             if (IsResultOK(result))
             {
                 var data = result.Data.data;
-                var userID = data.userId;
                 var isvip = data.isR;
                 var date = data.timeExpire;
                 userKey = data.userId;
@@ -320,8 +319,7 @@ namespace EasyPay
               });
             if (str_Code == null)
                 return null;
-            var code = str_Code.Split('=')[1];
-            return code;
+            return str_Code.Split('=')[1];
         }
         private void WebBrowser_Navigating(object sender, NavigatingCancelEventArgs e)
         {

@@ -255,7 +255,7 @@ namespace EasyPay.ViewModel
             }
             else
             {
-                var result = await Dialog.Show<QRCode>("BuyVIP").Initialize<QRCodeViewModel>(v =>
+                await Dialog.Show<QRCode>("BuyVIP").Initialize<QRCodeViewModel>(v =>
                 {
                     v.Privilege = privilegeItem;
                 }).GetResultAsync<object>();

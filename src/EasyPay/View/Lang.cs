@@ -42,7 +42,7 @@ namespace EasyPay.View
                     var line = reader.ReadLine();
                     if (!string.IsNullOrEmpty(line) && line.Contains(","))
                     {
-                        var translations = line.Split(',').ToArray();
+                        var translations = line.Split(',');
                         regionDict.Add(translations[0], translations[1]);
                     }
                 }
