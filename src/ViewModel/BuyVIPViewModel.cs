@@ -72,7 +72,7 @@ namespace EasyPay.ViewModel
             get => GetPrivilegeStatus == PrivilegeStatus.Suc;
         }
 
-        public bool IsShowSubcribe
+        public bool IsShowSubscribe
         {
             get => CurrentPlatform == Platform.win32;
         }
